@@ -116,7 +116,7 @@ public static class Program
         return $"time {ui.time.text} score {ui.score.text} hp {ui.currentHp.sizeDelta.x:0.##} energy {ui.currentEnergy.sizeDelta.x:0.##} use {ui.consumption.sizeDelta.x:0.##} colour {c.r},{c.g},{c.b} aim {aim} fields [{fields}] enemies {Live<Enemy>().Count()} bosses {Live<Boss>().Count()} bullets {Live<Bullet>().Count()} pickups {Engine.objects.Count(o => o.activeSelf && o.tag == "Energy")} player {p.x:f2},{p.y:f2}";
     }
 
-    static IEnumerable<T> Live<T>() where T : Component
+    public static IEnumerable<T> Live<T>() where T : Component
     {
         return Engine.objects.Where(o => o.activeSelf).Select(o => o.GetComponent<T>()).Where(c => c != null);
     }

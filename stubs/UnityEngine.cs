@@ -55,11 +55,11 @@ public static class Engine
     static void Step()
     {
         var live = new List<CircleCollider2D>();
-        foreach (var o in objects)
+        foreach (var o in objects.FindAll(o => o.activeSelf))
             foreach (var c in o.components)
-                if (o.activeSelf && c is Rigidbody2D r)
+                if (c is Rigidbody2D r)
                     o.transform.position += (Vector3)(r.velocity * Time.deltaTime);
-                else if (o.activeSelf && c is CircleCollider2D col)
+                else if (c is CircleCollider2D col)
                     live.Add(col);
         var now = new HashSet<(CircleCollider2D, CircleCollider2D)>();
         for (int i = 0; i < live.Count; i++)
@@ -94,7 +94,11 @@ public class Object
         var map = new Dictionary<Object, Object> { [original] = copy, [original.transform] = copy.transform };
         foreach (var c in original.components)
             if (c != original.transform)
-                copy.components.Add((Component)(map[c] = (Component)Activator.CreateInstance(c.GetType())));
+            {
+                var n = (Component)Activator.CreateInstance(c.GetType());
+                copy.components.Add(n);
+                map[c] = n;
+            }
         foreach (var c in original.components)
             for (var t = c.GetType(); t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

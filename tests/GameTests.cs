@@ -27,7 +27,7 @@ public class GameTests
 
     static List<T> Live<T>() where T : Component
     {
-        return Engine.objects.Where(o => o.activeSelf).Select(o => o.GetComponent<T>()).Where(c => c != null).ToList();
+        return Program.Live<T>().ToList();
     }
 
     static void Step(int frames)
