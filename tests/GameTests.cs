@@ -36,9 +36,9 @@ public class GameTests
             Engine.Frame();
     }
 
-    static void Shoot(Vector3 at)
+    static Transform Shoot(Vector3 at)
     {
-        Gm.bulletPool.Get(at, Quaternion.identity, null);
+        return Gm.bulletPool.Get(at, Quaternion.identity, null);
     }
 
     // Frames on which the shooter let out a volley of the given size.
@@ -135,16 +135,15 @@ public class GameTests
     public void BulletsGoBackToTheirPoolOnAHitAndAreReused()
     {
         Play("130");
-        var pool = Gm.bulletPool;
-        var clear = new[] { pool.Get(new Vector3(0, -5), Quaternion.identity, null), pool.Get(new Vector3(0, -5), Quaternion.identity, null), pool.Get(new Vector3(0, -8), Quaternion.identity, null) };
+        var clear = new[] { Shoot(new Vector3(0, -5)), Shoot(new Vector3(0, -5)), Shoot(new Vector3(0, -8)) };
         Gm.energyPool.Get(new Vector3(0, -8), Quaternion.identity, null);
-        var hit = pool.Get(Live<Enemy>()[0].transform.position, Quaternion.identity, null);
+        var hit = Shoot(Live<Enemy>()[0].transform.position);
         Engine.Frame();
         Assert.All(clear, b => Assert.True(b.gameObject.activeSelf));
         Assert.False(hit.gameObject.activeSelf);
-        Assert.Same(pool.transform, hit.parent);
+        Assert.Same(Gm.bulletPool.transform, hit.parent);
         int made = Engine.objects.Count;
-        Assert.Same(hit, pool.Get(Vector3.zero, Quaternion.identity, null));
+        Assert.Same(hit, Shoot(Vector3.zero));
         Assert.Equal(made, Engine.objects.Count);
     }
 
