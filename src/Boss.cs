@@ -40,13 +40,14 @@ public class Boss : MonoBehaviour
 
         if(hp <= 0)
         {
-            // Returning to the pool deactivates the object, but the rest of this Update still
-            // runs, so the pickups are spawned around the last position.
+            // Returning to the pool deactivates the object, but this block still runs, so the pickups
+            // are spawned around the last position; the return keeps the dead boss from firing.
             gm.bossPool.Put(transform);
             gm.energyPool.Get(transform.position + new Vector3(1, 0, 0), transform.rotation, null);
             gm.energyPool.Get(transform.position + new Vector3(0, 1, 0), transform.rotation, null);
             gm.energyPool.Get(transform.position + new Vector3(-1, 0, 0), transform.rotation, null);
             gm.energyPool.Get(transform.position + new Vector3(0, -1, 0), transform.rotation, null);
+            return;
         }
 
         if(timer > fireInterval)

@@ -43,10 +43,11 @@ public class Enemy : MonoBehaviour
 
         if(hp <= 0)
         {
-            // Put deactivates the object, yet Update finishes this frame, including the shot check
-            // below.
+            // Put deactivates the object, yet Update would finish this frame, so return before the
+            // shot check below.
             gm.enemyPool.Put(transform);
             gm.energyPool.Get(transform.position, transform.rotation, null);
+            return;
         }
 
         if(timer > fireInterval)

@@ -66,8 +66,10 @@ public static class Engine
             for (int j = i + 1; j < live.Count; j++)
                 if (Vector3.Distance(live[i].transform.position, live[j].transform.position) < live[i].Size + live[j].Size)
                     now.Add((live[i], live[j]));
+        // As in the engine, a pair whose object an earlier message of this step deactivated gets no more.
         foreach (var p in now)
-            Touch(p, touching.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
+            if (p.Item1.gameObject.activeSelf && p.Item2.gameObject.activeSelf)
+                Touch(p, touching.Contains(p) ? "OnTriggerStay2D" : "OnTriggerEnter2D");
         foreach (var p in touching)
             if (!now.Contains(p))
                 Touch(p, "OnTriggerExit2D");

@@ -137,11 +137,14 @@ public class GameTests
         Play("130");
         var clear = new[] { Shoot(new Vector3(0, -5)), Shoot(new Vector3(0, -5)), Shoot(new Vector3(0, -8)) };
         Gm.energyPool.Get(new Vector3(0, -8), Quaternion.identity, null);
-        var hit = Shoot(Live<Enemy>()[0].transform.position);
+        var at = Live<Enemy>()[0].transform.position;
+        Gm.enemyPool.Get(at, Quaternion.identity, null);
+        var hit = Shoot(at);
         Engine.Frame();
         Assert.All(clear, b => Assert.True(b.gameObject.activeSelf));
         Assert.False(hit.gameObject.activeSelf);
         Assert.Same(Gm.bulletPool.transform, hit.parent);
+        Assert.Single(Gm.bulletPool.list, hit);
         int made = Engine.objects.Count;
         Assert.Same(hit, Shoot(Vector3.zero));
         Assert.Equal(made, Engine.objects.Count);
